@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace PcPosActivex.Interfaces
+{
+    /// <summary>
+    /// The Windows interface through which a script host asks whether the control is safe for
+    /// scripting.
+    /// </summary>
+    [ComImport]
+    [ComVisible(true)]
+    [Guid("CB5BDC81-93C1-11CF-8F20-00805F2CD064")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IObjectSafety
+    {
+        [PreserveSig]
+        int GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions);
+
+        [PreserveSig]
+        int SetInterfaceSafetyOptions(ref Guid riid, int dwOptionSetMask, int dwEnabledOptions);
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the outside card-terminal library (see README): not project code.
+
+namespace Sadad.PcPos.Core.Jobs
+{
+    public class JobCancellationTokenSource : System.Threading.CancellationTokenSource
+    {
+    }
+}
