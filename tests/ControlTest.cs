@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using PcPosActivex;
 using PosTerminal;
@@ -26,6 +27,19 @@ namespace PcPosActivex.Tests
         public void Dispose()
         {
             Terminal.Stop();
+        }
+
+        /// <summary>What the log file of the caught errors holds now.</summary>
+        protected static string LogText()
+        {
+            var logFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                                       "Sadad", "PcPos", "Log", "PcPosLog.Dat");
+            return File.Exists(logFile) ? File.ReadAllText(logFile) : "";
+        }
+
+        protected PcPosTransactionResult SaleEvent(Action start)
+        {
+            return Raised<PcPosTransactionResult>(h => Control.OnSaleResultEvent += r => h(r), start);
         }
 
         /// <summary>Runs start and returns what the event subscribed to hands on.</summary>
