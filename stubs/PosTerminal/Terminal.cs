@@ -107,11 +107,10 @@ namespace PosTerminal
                 case "Bill":
                     return Bill(request);
                 case "CardInfo":
-                    var hash = SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(CardNo));
                     return new PosCardInfoResult
                     {
                         CardNo = MaskedCardNo, CardInfo = CardInfoValue,
-                        CardInfoN16 = BitConverter.ToString(hash, 0, 8).Replace("-", ""),
+                        CardInfoN16 = BitConverter.ToString(CardHash, 0, 8).Replace("-", ""),
                         TerminalId = TerminalId, MerchantId = MerchantId, OrderId = orderId
                     };
                 case "Logs":
@@ -219,10 +218,15 @@ namespace PosTerminal
             get { return CardNo.Substring(0, 6) + new string('*', CardNo.Length - 10) + CardNo.Substring(CardNo.Length - 4); }
         }
 
+        byte[] CardHash
+        {
+            get { return SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(CardNo)); }
+        }
+
         /// <summary>The value a card read gives and SetCardInfo takes, derived from the card number.</summary>
         string CardInfoValue
         {
-            get { return Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(CardNo))); }
+            get { return Convert.ToBase64String(CardHash); }
         }
 
         #endregion
