@@ -120,8 +120,7 @@ namespace PosTerminal
                                                OrderId = orderId };
                 case "Search":
                     var search = request["Search"] as JObject;
-                    return new PosLogsResult { Items = Journal(entry => search == null || search.Properties().All(
-                                                           p => (string)JObject.FromObject(entry)[p.Name] == (string)p.Value)).ToList(),
+                    return new PosLogsResult { Items = Journal(entry => search == null || Matches(JObject.FromObject(entry), search)).ToList(),
                                                OrderId = orderId };
                 case "Device":
                     return new PosDevice
@@ -211,6 +210,11 @@ namespace PosTerminal
         IEnumerable<PosLogResult> Journal(Func<PosResult, bool> filter)
         {
             lock (journal) return journal.Where(filter).Reverse().ToList();
+        }
+
+        static bool Matches(JObject fields, JObject search)
+        {
+            return search.Properties().All(p => (string)fields[p.Name] == (string)p.Value);
         }
 
         string MaskedCardNo
