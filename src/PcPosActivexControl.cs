@@ -1057,8 +1057,9 @@ namespace PcPosActivex
         public int GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions,
                                              out int pdwEnabledOptions)
         {
-            ObjectSafetyOptions Options = ObjectSafetyOptions.InterfacesafeForUntrustedCaller
-                                          | ObjectSafetyOptions.InterfacesafeForUntrustedData;
+            // Not safe for untrusted callers or data: a page must not drive payments or read cards
+            // unless the host itself allows controls that are not marked safe.
+            ObjectSafetyOptions Options = 0;
             pdwSupportedOptions = (int)Options;
             pdwEnabledOptions = (int)Options;
             return 0;
@@ -1067,7 +1068,8 @@ namespace PcPosActivex
         public int SetInterfaceSafetyOptions(ref Guid riid, int dwOptionSetMask,
                                              int dwEnabledOptions)
         {
-            return 0;
+            // E_FAIL for any option a host asks to enable: none is supported.
+            return (dwOptionSetMask & dwEnabledOptions) == 0 ? 0 : unchecked((int)0x80004005);
         }
 
         #endregion

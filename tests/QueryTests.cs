@@ -115,8 +115,10 @@ namespace PcPosActivex.Tests
             var riid = Guid.Empty;
             int supported, enabled;
             Assert.Equal(0, safety.GetInterfaceSafetyOptions(ref riid, out supported, out enabled));
-            Assert.Equal(3, supported);
-            Assert.Equal(3, enabled);
+            Assert.Equal(0, supported);
+            Assert.Equal(0, enabled);
+            Assert.NotEqual(0, safety.SetInterfaceSafetyOptions(ref riid, 3, 3));
+            Assert.Equal(0, safety.SetInterfaceSafetyOptions(ref riid, 3, 0));
         }
 
         [Fact]
