@@ -321,8 +321,6 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
-                var pcPosTransactionResult = new PcPosCardInfo(e);
-                if (OnCardInfoResultEvent != null) OnCardInfoResultEvent(pcPosTransactionResult);
             }
         }
 
@@ -506,6 +504,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -518,6 +517,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -555,6 +555,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -580,6 +581,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -605,6 +607,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -630,6 +633,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -655,6 +659,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -684,6 +689,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -709,6 +715,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -734,6 +741,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -823,6 +831,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -864,6 +873,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -905,6 +915,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -930,6 +941,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -955,6 +967,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
@@ -980,6 +993,7 @@ namespace PcPosActivex
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
+                throw;
             }
         }
 
