@@ -327,15 +327,18 @@ namespace PcPosActivex
         [ComVisible(false)]
         private void OnLogResult(object sender, PosLogsResult e)
         {
+            PcPosLogResult pcPosTransactionResult = null;
             try
             {
-                var pcPosTransactionResult = new PcPosLogResult(e);
+                pcPosTransactionResult = new PcPosLogResult(e);
                 if (OnLogResultEvent != null) OnLogResultEvent(pcPosTransactionResult);
             }
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
-                var pcPosTransactionResult = new PcPosLogResult(new PcPosLog[] { new PcPosLog() })
+                // A result that was built has reached the handler already: only a failed build is replaced.
+                if (pcPosTransactionResult != null) return;
+                pcPosTransactionResult = new PcPosLogResult(new PcPosLog[] { new PcPosLog() })
                                                  {
                                                      PcPosStatusCode = e.PcPosStatusCode,
                                                      OrderId = e.OrderId
