@@ -14,9 +14,9 @@ namespace PcPosActivex
     [ProgId("PcPosActivex.PcPosAccount")]
     public class PcPosAccount : IPcPosAccount
     {
-        public PcPosAccount(string iBan, int rowNo)
+        public PcPosAccount(string iban, int rowNo)
         {
-            Iban = iBan;
+            Iban = iban;
             RowNo = rowNo;
         }
 

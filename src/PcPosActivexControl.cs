@@ -159,7 +159,7 @@ namespace PcPosActivex
             {
                 try
                 {
-                    return string.Join(",", Array.ConvertAll(_pcPos.RetryTimeOut, IntArrayToStringArray));
+                    return string.Join(",", Array.ConvertAll(_pcPos.RetryTimeOut, IntToString));
                 }
                 catch (Exception)
                 {
@@ -171,7 +171,7 @@ namespace PcPosActivex
                 try
                 {
                     var retryTimeout = value.Split(',');
-                    _pcPos.RetryTimeOut = Array.ConvertAll(retryTimeout, ArrayStringToIntArray);
+                    _pcPos.RetryTimeOut = Array.ConvertAll(retryTimeout, StringToInt);
 
                 }
                 catch (Exception exception)
@@ -188,7 +188,7 @@ namespace PcPosActivex
             {
                 try
                 {
-                    return string.Join(",", Array.ConvertAll(_pcPos.ResponseTimeOut, IntArrayToStringArray));
+                    return string.Join(",", Array.ConvertAll(_pcPos.ResponseTimeOut, IntToString));
                 }
                 catch (Exception exception)
                 {
@@ -201,7 +201,7 @@ namespace PcPosActivex
                 try
                 {
                     var responseTimeout = value.Split(',');
-                    _pcPos.ResponseTimeOut = Array.ConvertAll(responseTimeout, ArrayStringToIntArray);
+                    _pcPos.ResponseTimeOut = Array.ConvertAll(responseTimeout, StringToInt);
                 }
                 catch (Exception exception)
                 {
@@ -235,11 +235,11 @@ namespace PcPosActivex
         #region Events Handeling
 
         [ComVisible(false)]
-        void OnPosDiscovery(object sender, DiscoveryResult pcPosDeviceList)
+        void OnPosDiscovery(object sender, DiscoveryResult discoveryResult)
         {
             try
             {
-                var devices = JsonConvert.SerializeObject(pcPosDeviceList.Devices);
+                var devices = JsonConvert.SerializeObject(discoveryResult.Devices);
                 if (OnPosDiscoveryEvent != null) OnPosDiscoveryEvent(new string(devices.ToCharArray()));
             }
             catch (Exception exception)
@@ -315,8 +315,8 @@ namespace PcPosActivex
         {
             try
             {
-                var pcPosTransactionResult = new PcPosCardInfo(e);
-                if (OnCardInfoResultEvent != null) OnCardInfoResultEvent(pcPosTransactionResult);
+                var pcPosCardInfo = new PcPosCardInfo(e);
+                if (OnCardInfoResultEvent != null) OnCardInfoResultEvent(pcPosCardInfo);
             }
             catch (Exception exception)
             {
@@ -327,23 +327,23 @@ namespace PcPosActivex
         [ComVisible(false)]
         private void OnLogResult(object sender, PosLogsResult e)
         {
-            PcPosLogResult pcPosTransactionResult = null;
+            PcPosLogResult pcPosLogResult = null;
             try
             {
-                pcPosTransactionResult = new PcPosLogResult(e);
-                if (OnLogResultEvent != null) OnLogResultEvent(pcPosTransactionResult);
+                pcPosLogResult = new PcPosLogResult(e);
+                if (OnLogResultEvent != null) OnLogResultEvent(pcPosLogResult);
             }
             catch (Exception exception)
             {
                 Utility.LogPcPos(exception);
                 // A result that was built has reached the handler already: only a failed build is replaced.
-                if (pcPosTransactionResult != null) return;
-                pcPosTransactionResult = new PcPosLogResult(new PcPosLog[] { new PcPosLog() })
+                if (pcPosLogResult != null) return;
+                pcPosLogResult = new PcPosLogResult(new PcPosLog[] { new PcPosLog() })
                                                  {
                                                      PcPosStatusCode = e.PcPosStatusCode,
                                                      OrderId = e.OrderId
                                                  };
-                if (OnLogResultEvent != null) OnLogResultEvent(pcPosTransactionResult);
+                if (OnLogResultEvent != null) OnLogResultEvent(pcPosLogResult);
             }
         }
 
@@ -352,8 +352,8 @@ namespace PcPosActivex
         {
             try
             {
-                var pcPosTransactionResult = new PcPosDeviceInfo(e);
-                if (OnPosDeviceInfoResultEvent != null) OnPosDeviceInfoResultEvent(pcPosTransactionResult);
+                var pcPosDeviceInfo = new PcPosDeviceInfo(e);
+                if (OnPosDeviceInfoResultEvent != null) OnPosDeviceInfoResultEvent(pcPosDeviceInfo);
             }
             catch (Exception exception)
             {
@@ -366,8 +366,8 @@ namespace PcPosActivex
         {
             try
             {
-                var pcPosTransactionResult = new PcPosAccountsInfo(e);
-                if (OnAccountInfoResultEvent != null) OnAccountInfoResultEvent(pcPosTransactionResult);
+                var pcPosAccountsInfo = new PcPosAccountsInfo(e);
+                if (OnAccountInfoResultEvent != null) OnAccountInfoResultEvent(pcPosAccountsInfo);
             }
             catch (Exception exception)
             {
@@ -404,20 +404,20 @@ namespace PcPosActivex
             try
             {
                 var merchants = multiMerchantValue.Split(',');
-                var multiAccountPosDevider = new List<MultiAccountPosDevider>();
+                var multiAccountPosDeviders = new List<MultiAccountPosDevider>();
 
                 foreach (var merchant in merchants)
                 {
-                    var device = new MultiAccountPosDevider()
+                    var merchantPosDevider = new MultiAccountPosDevider()
                     {
                         Index = int.Parse(merchant.Split(':')[0]),
                         Value = merchant.Split(':')[1]
                     };
-                    multiAccountPosDevider.Add(device);
+                    multiAccountPosDeviders.Add(merchantPosDevider);
                 }
                 int multiMerchantValidationCode = 0;
 
-                return _pcPos.SetMultiAccountsData(multiAccountPosDevider, (MultiAccountMode)multiAccountMode,
+                return _pcPos.SetMultiAccountsData(multiAccountPosDeviders, (MultiAccountMode)multiAccountMode,
                                                    out multiMerchantValidationCode);
             }
             catch (Exception exception)
@@ -752,24 +752,24 @@ namespace PcPosActivex
         {
             try
             {
-                var sampleIds = saleIdsInfo.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                var saleIdItems = saleIdsInfo.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 string amount = "";
                 string saleId = "";
                 SaleIdProvider saleIdProvider = null;
 
-                if (sampleIds.Length == 1)
+                if (saleIdItems.Length == 1)
                 {
-                    var sampleId = sampleIds[0].Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-                    saleId = sampleId[1];
-                    amount = sampleId[2];
+                    var item = saleIdItems[0].Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+                    saleId = item[1];
+                    amount = item[2];
                 }
                 else
                 {
                     var saleIdProviderItems = new List<SaleIdData>();
                     decimal totalAmount = 0;
-                    foreach (var sampleId in sampleIds)
+                    foreach (var saleIdItem in saleIdItems)
                     {
-                        var item = sampleId.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+                        var item = saleIdItem.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
                         var providerId = int.Parse(item[0]);
                         var itemAmount = decimal.Parse(item[2]);
                         saleIdProviderItems.Add(new SaleIdData(providerId, item[1], itemAmount, RowType.EISupply));
@@ -798,24 +798,24 @@ namespace PcPosActivex
         {
             try
             {
-                var sampleIds = saleIdsInfo.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                var saleIdItems = saleIdsInfo.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 string amount = "";
                 string saleId = "";
                 SaleIdProvider saleIdProvider = null;
 
-                if (sampleIds.Length == 1)
+                if (saleIdItems.Length == 1)
                 {
-                    var sampleId = sampleIds[0].Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-                    saleId = sampleId[1];
-                    amount = sampleId[2];
+                    var item = saleIdItems[0].Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+                    saleId = item[1];
+                    amount = item[2];
                 }
                 else
                 {
                     var saleIdProviderItems = new List<SaleIdData>();
                     decimal totalAmount = 0;
-                    foreach (var sampleId in sampleIds)
+                    foreach (var saleIdItem in saleIdItems)
                     {
-                        var item = sampleId.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+                        var item = saleIdItem.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
                         var providerId = int.Parse(item[0]);
                         var itemAmount = decimal.Parse(item[2]);
                         saleIdProviderItems.Add(new SaleIdData(providerId, item[1], itemAmount, RowType.EISupply));
@@ -1057,13 +1057,13 @@ namespace PcPosActivex
         #endregion
 
         #region Helpers
-        private static int ArrayStringToIntArray(string input)
+        private static int StringToInt(string input)
         {
             int temp;
             if (!int.TryParse(input.Trim(), out temp)) { return 0; }
             return temp;
         }
-        private string IntArrayToStringArray(int input)
+        private string IntToString(int input)
         {
             return (input.ToString());
         }
@@ -1076,9 +1076,9 @@ namespace PcPosActivex
         {
             // Not safe for untrusted callers or data: a page must not drive payments or read cards
             // unless the host itself allows controls that are not marked safe.
-            ObjectSafetyOptions Options = 0;
-            pdwSupportedOptions = (int)Options;
-            pdwEnabledOptions = (int)Options;
+            ObjectSafetyOptions options = 0;
+            pdwSupportedOptions = (int)options;
+            pdwEnabledOptions = (int)options;
             return 0;
         }
 
@@ -1094,7 +1094,7 @@ namespace PcPosActivex
         #region ComVisibles-Delegates
 
         [ComVisible(false)]
-        public delegate void PcPosDiscoveryEvent(string serialize);
+        public delegate void PcPosDiscoveryEvent(string devices);
 
         [ComVisible(false)]
         public delegate void PcPosResultEvent(PcPosTransactionResult pResult);
@@ -1106,7 +1106,7 @@ namespace PcPosActivex
         public delegate void PcPosLogResultEvent(PcPosLogResult pLogs);
 
         [ComVisible(false)]
-        public delegate void PcPosDeviceInfoResultEvent(PcPosDeviceInfo pAccountsInfo);
+        public delegate void PcPosDeviceInfoResultEvent(PcPosDeviceInfo pDeviceInfo);
 
         [ComVisible(false)]
         public delegate void PcPosAccountsInfoResultEvent(PcPosAccountsInfo pAccountsInfo);

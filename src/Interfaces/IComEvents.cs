@@ -12,7 +12,7 @@ namespace PcPosActivex.Interfaces
     public interface IComEvents
     {
         [DispId(1)]
-        void OnPosDiscoveryEvent(string serialize);
+        void OnPosDiscoveryEvent(string devices);
 
         [DispId(2)]
         void OnSaleResultEvent(PcPosTransactionResult pResult);
@@ -33,7 +33,7 @@ namespace PcPosActivex.Interfaces
         void OnLogResultEvent(PcPosLogResult pLogs);
 
         [DispId(8)]
-        void OnPosDeviceInfoResultEvent(PcPosDeviceInfo pAccountsInfo);
+        void OnPosDeviceInfoResultEvent(PcPosDeviceInfo pDeviceInfo);
 
         [DispId(9)]
         void OnAccountInfoResultEvent(PcPosAccountsInfo pAccountsInfo);
