@@ -78,7 +78,7 @@ namespace PcPosActivex
         {
             get
             {
-                return (_pcPos.ComPortName);
+                return _pcPos.ComPortName;
             }
             set
             {
@@ -232,7 +232,7 @@ namespace PcPosActivex
 
         #endregion
 
-        #region Events Handeling
+        #region Events Handling
 
         [ComVisible(false)]
         void OnPosDiscovery(object sender, DiscoveryResult discoveryResult)
@@ -240,7 +240,7 @@ namespace PcPosActivex
             try
             {
                 var devices = JsonConvert.SerializeObject(discoveryResult.Devices);
-                if (OnPosDiscoveryEvent != null) OnPosDiscoveryEvent(new string(devices.ToCharArray()));
+                if (OnPosDiscoveryEvent != null) OnPosDiscoveryEvent(devices);
             }
             catch (Exception exception)
             {
@@ -462,12 +462,12 @@ namespace PcPosActivex
         {
             try
             {
-                var searchCodes = listSearchCodeValue.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+                var searchCodes = listSearchCodeValue.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 var searchParamCodes = new Dictionary<SearchParam, string>();
 
                 foreach (var searchCode in searchCodes)
                 {
-                    var value = searchCode.Split(new char[] { ':' }, System.StringSplitOptions.RemoveEmptyEntries);
+                    var value = searchCode.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
                     searchParamCodes.Add((SearchParam)int.Parse(value[0]), value[1]);
                 }
                 _pcPos.SetSearchParam(searchParamCodes);
@@ -1050,8 +1050,7 @@ namespace PcPosActivex
 
         public string GetSerialPort()
         {
-            List<string> ports = new List<string>(SerialPort.GetPortNames());
-            return string.Join(",", ports.ToArray());
+            return string.Join(",", SerialPort.GetPortNames());
         }
 
         #endregion
@@ -1065,7 +1064,7 @@ namespace PcPosActivex
         }
         private string IntToString(int input)
         {
-            return (input.ToString());
+            return input.ToString();
         }
         #endregion
 

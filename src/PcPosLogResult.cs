@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 using PcPosActivex.Interfaces;
 using Sadad.PcPos.Core;
 
